@@ -81,6 +81,7 @@ public class MinerStatueManager {
     Lyst<Statue>.Serialize(m_statues, writer);
     Lyst<int>.Serialize(m_bonusTypes, writer);
     writer.WriteInt(m_constructionCounter);
+    writer.WriteGeneric(m_properties);
   }
 
   protected virtual void DeserializeData(BlobReader reader) {
@@ -88,6 +89,7 @@ public class MinerStatueManager {
     reader.SetField(this, "m_statues", Lyst<Statue>.Deserialize(reader));
     reader.SetField(this, "m_bonusTypes", Lyst<int>.Deserialize(reader));
     m_constructionCounter = reader.ReadInt();
+    reader.SetField(this, "m_properties", reader.ReadGenericAs<IProperty<Percent>[]>());
     reader.RegisterInitAfterLoad(this, "initSelf", InitPriority.Low);
   }
 
