@@ -62,7 +62,7 @@ internal static class InspectorsManagerPatch {
         return;
       }
       Statue entity = __instance.Entity;
-      if (!(entity?.Prototype is MinerStatueProto)) {
+      if (!(entity?.Prototype is MinerStatueProto) || s_manager.GetBonusTypeForStatue(entity) < 0) {
         return;
       }
       BonusUi ui;
