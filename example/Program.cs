@@ -2,6 +2,7 @@
 // (build, burn, days, inspect, draw, save and load) and prints what a player would see.
 // Usage: dotnet run --project example -- [LANGUAGE] [COUNT]
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Mafi;
@@ -84,7 +85,7 @@ public sealed class Game {
   public readonly IMod Mod;
   public readonly MinerStatueManager Manager;
   public readonly StatueProto PlainStatueProto;
-  private readonly System.Collections.Generic.List<EntityMb> m_drawn = new System.Collections.Generic.List<EntityMb>();
+  private readonly List<EntityMb> m_drawn = new List<EntityMb>();
 
   public Game(string language) {
     LocalizationManager.CurrentLangInfo = new LangInfo(language);

@@ -40,7 +40,7 @@ namespace Mafi
         public static Duration FromSec(int seconds) => new Duration(seconds * 10);
     }
 
-    public readonly record struct VersionSlim(int Major, int Minor);
+    public readonly struct VersionSlim { }
 
     public interface IEvent
     {
@@ -67,7 +67,7 @@ namespace Mafi
         public void Invoke(T arg) => m_handlers.ToList().ForEach(handler => handler(arg));
     }
 
-    public enum RegistrationMode { AsSelf, AsEverything }
+    public enum RegistrationMode { AsEverything }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class GlobalDependencyAttribute : Attribute

@@ -14,12 +14,9 @@ namespace UnityEngine
 
         public static int PropertyToID(string name)
         {
-            lock (s_ids)
-            {
-                if (!s_ids.TryGetValue(name, out int id))
-                    s_ids.Add(name, id = s_ids.Count);
-                return id;
-            }
+            if (!s_ids.TryGetValue(name, out int id))
+                s_ids.Add(name, id = s_ids.Count);
+            return id;
         }
     }
 
