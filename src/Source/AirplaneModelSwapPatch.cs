@@ -25,10 +25,10 @@ internal static class AirplaneModelSwapPatch {
       return;
     }
     try {
-      Harmony harmony = new Harmony("com.evvanor.minerstatuemod.airplaneswap");
-      var original = AccessTools.Method(typeof(AssetsDb), "GetClonedPrefabOrEmptyGo", null, null);
-      var prefix = new HarmonyMethod(typeof(AirplaneModelSwapPatch), "GetClonedPrefabOrEmptyGo_Prefix", null);
-      harmony.Patch(original, prefix, null, null, null);
+      Harmony harmony = new Harmony(HARMONY_ID);
+      var original = AccessTools.Method(typeof(AssetsDb), "GetClonedPrefabOrEmptyGo");
+      var prefix = new HarmonyMethod(typeof(AirplaneModelSwapPatch), nameof(GetClonedPrefabOrEmptyGo_Prefix));
+      harmony.Patch(original, prefix);
       s_patched = true;
       Log.Info("[MinerStatueMOD] Patched AssetsDb.GetClonedPrefabOrEmptyGo (Airplane model swap)");
     }

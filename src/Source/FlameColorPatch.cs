@@ -16,10 +16,10 @@ internal static class FlameColorPatch {
       return;
     }
     try {
-      Harmony harmony = new Harmony("com.evvanor.minerstatuemod.flamecolor");
-      var original = AccessTools.Method(typeof(LayoutEntityMbFactory), "Create", null, null);
-      var postfix = new HarmonyMethod(typeof(FlameColorPatch), "Create_Postfix", null);
-      harmony.Patch(original, null, postfix, null, null);
+      Harmony harmony = new Harmony(HARMONY_ID);
+      var original = AccessTools.Method(typeof(LayoutEntityMbFactory), "Create");
+      var postfix = new HarmonyMethod(typeof(FlameColorPatch), nameof(Create_Postfix));
+      harmony.Patch(original, null, postfix);
       s_patched = true;
       Log.Info("[MinerStatueMOD] Patched LayoutEntityMbFactory.Create (FlameColor)");
     }

@@ -31,10 +31,10 @@ internal static class InspectorsManagerPatch {
       return;
     }
     try {
-      Harmony harmony = new Harmony("com.evvanor.minerstatuemod.inspector");
-      System.Reflection.MethodInfo methodInfo = AccessTools.Method(typeof(BaseInspector<Statue>), "Activate", new Type[0], null);
+      Harmony harmony = new Harmony(HARMONY_ID);
+      System.Reflection.MethodInfo methodInfo = AccessTools.Method(typeof(BaseInspector<Statue>), "Activate", Type.EmptyTypes);
       if (methodInfo != null) {
-        harmony.Patch(methodInfo, null, new HarmonyMethod(typeof(InspectorsManagerPatch), "StatueInspector_Activate_Postfix", null), null, null);
+        harmony.Patch(methodInfo, null, new HarmonyMethod(typeof(InspectorsManagerPatch), nameof(StatueInspector_Activate_Postfix)));
         Log.Info("[MinerStatueMOD] Patched StatueInspector.Activate (Postfix)");
       }
 
