@@ -44,8 +44,8 @@ internal static class InspectorsManagerPatch {
       s_patched = true;
       Log.Info("[MinerStatueMOD] InspectorsManagerPatch applied");
     }
-    catch (Exception ex2) {
-      Log.Error("[MinerStatueMOD] Failed to apply InspectorsManagerPatch: " + ex2);
+    catch (Exception ex) {
+      Log.Error("[MinerStatueMOD] Failed to apply InspectorsManagerPatch: " + ex);
     }
   }
 
@@ -65,8 +65,7 @@ internal static class InspectorsManagerPatch {
       if (!(entity?.Prototype is MinerStatueProto) || s_manager.GetBonusTypeForStatue(entity) < 0) {
         return;
       }
-      BonusUi ui;
-      if (!s_bonusUis.TryGetValue(__instance, out ui)) {
+      if (!s_bonusUis.TryGetValue(__instance, out BonusUi ui)) {
         ui = TryReplaceGlobalEffectRow(__instance);
         if (ui == null) {
           return;
@@ -120,10 +119,10 @@ internal static class InspectorsManagerPatch {
     }
     Queue<UiComponent> queue = new Queue<UiComponent>();
     queue.Enqueue(parent);
-    int num = 10;
-    int num2 = 0;
-    while (queue.Count > 0 && num2 < num) {
-      num2++;
+    int maxDepth = 10;
+    int depth = 0;
+    while (queue.Count > 0 && depth < maxDepth) {
+      depth++;
       int count = queue.Count;
       for (int i = 0; i < count; i++) {
         UiComponent uiComponent = queue.Dequeue();
@@ -134,9 +133,8 @@ internal static class InspectorsManagerPatch {
         if (row != null && row.ChildrenCount >= 3) {
           Label label = row[2] as Label;
           if (label != null) {
-            LocStrFormatted text = label.GetText();
-            string text2 = text.Value;
-            if (text2 != null && text2.Contains(Tr.GlobalEffect.TranslatedString)) {
+            string text = label.GetText().Value;
+            if (text != null && text.Contains(Tr.GlobalEffect.TranslatedString)) {
               return row;
             }
           }

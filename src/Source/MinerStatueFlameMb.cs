@@ -29,17 +29,17 @@ public class MinerStatueFlameMb : MonoBehaviour {
   }
 
    private void Start() {
-    Transform transform = base.transform.Find("Miner_Statue/Miner.fbx/RootNode/Flame1/Flame1_Flame1_0");
-    if (transform == null) {
+    Transform flame = transform.Find("Miner_Statue/Miner.fbx/RootNode/Flame1/Flame1_Flame1_0");
+    if (flame == null) {
       Log.Warning("[MinerStatueMOD] Flame transform not found in statue prefab");
       return;
     }
-    Renderer component = transform.GetComponent<Renderer>();
-    if (component == null) {
+    Renderer flameRenderer = flame.GetComponent<Renderer>();
+    if (flameRenderer == null) {
       Log.Warning("[MinerStatueMOD] No Renderer found on Flame object");
       return;
     }
-    m_material = component.material;
+    m_material = flameRenderer.material;
     m_hasColor = m_material.HasProperty(COLOR_ID);
 
     if (m_hasColor) {
@@ -56,9 +56,9 @@ public class MinerStatueFlameMb : MonoBehaviour {
   }
 
   private void Update() {
-    bool flag = IsBurning();
-    if (flag != m_isBurning) {
-      m_isBurning = flag;
+    bool isBurning = IsBurning();
+    if (isBurning != m_isBurning) {
+      m_isBurning = isBurning;
       ApplyColor();
     }
   }

@@ -115,11 +115,11 @@ public class MinerStatueManager {
     if (statue == null || statue.Prototype.Manager != GetType()) {
       return;
     }
-    int num = m_constructionCounter % BONUS_TYPE_COUNT;
+    int bonusType = m_constructionCounter % BONUS_TYPE_COUNT;
     m_constructionCounter++;
     m_statues.Add(statue);
-    m_bonusTypes.Add(num);
-    Log.Info("[MinerStatueMOD] MinerStatue constructed, assigned bonus type " + num + " (" + getBonusName(num) + "), total built=" + m_constructionCounter);
+    m_bonusTypes.Add(bonusType);
+    Log.Info("[MinerStatueMOD] MinerStatue constructed, assigned bonus type " + bonusType + " (" + getBonusName(bonusType) + "), total built=" + m_constructionCounter);
     applyBonuses();
   }
 
@@ -128,12 +128,12 @@ public class MinerStatueManager {
     if (statue == null || statue.Prototype.Manager != GetType()) {
       return;
     }
-    int num = m_statues.IndexOf(statue);
-    if (num >= 0) {
-      int num2 = m_bonusTypes[num];
-      m_statues.RemoveAt(num);
-      m_bonusTypes.RemoveAt(num);
-      Log.Info("[MinerStatueMOD] MinerStatue deconstructed, removed bonus type " + num2 + " (" + getBonusName(num2) + "), remaining=" + m_statues.Count);
+    int index = m_statues.IndexOf(statue);
+    if (index >= 0) {
+      int bonusType = m_bonusTypes[index];
+      m_statues.RemoveAt(index);
+      m_bonusTypes.RemoveAt(index);
+      Log.Info("[MinerStatueMOD] MinerStatue deconstructed, removed bonus type " + bonusType + " (" + getBonusName(bonusType) + "), remaining=" + m_statues.Count);
       applyBonuses();
     }
   }
@@ -144,14 +144,14 @@ public class MinerStatueManager {
 
   private void applyBonuses() {
     for (int i = 0; i < BONUS_TYPE_COUNT; i++) {
-      bool flag = false;
+      bool isActive = false;
       for (int j = 0; j < m_statues.Count; j++) {
         if (m_bonusTypes[j] == i && m_statues[j].IsActive) {
-          flag = true;
+          isActive = true;
           break;
         }
       }
-      if (flag) {
+      if (isActive) {
         m_properties[i].AddOrSetModifier(BONUS_OWNERS[i], BONUS_VALUES[i], Option<string>.None);
       }
 
@@ -168,11 +168,11 @@ public class MinerStatueManager {
   }
 
   public int GetBonusTypeForStatue(Statue statue) {
-    int num = m_statues.IndexOf(statue);
-    if (num < 0) {
+    int index = m_statues.IndexOf(statue);
+    if (index < 0) {
       return -1;
     }
-    return m_bonusTypes[num];
+    return m_bonusTypes[index];
   }
 
   public string GetBonusName(int bonusType) {
