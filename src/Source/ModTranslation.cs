@@ -28,10 +28,10 @@ namespace MinerStatueMOD
             {
                 s_modRootPath = modRootPath;
                 string langId = LocalizationManager.CurrentLangInfo.CultureInfoId;
-                string text = langId != null && langId.Length >= 2 ? langId.Substring(0, 2) : "en";
+                string langCode = langId != null && langId.Length >= 2 ? langId.Substring(0, 2) : "en";
 
                 string translationsDir = Path.Combine(modRootPath, "translations");
-                string jsonPath = Path.Combine(translationsDir, text + ".json");
+                string jsonPath = Path.Combine(translationsDir, langCode + ".json");
                 if (!File.Exists(jsonPath))
                 {
                     jsonPath = Path.Combine(translationsDir, "en.json");
@@ -70,8 +70,7 @@ namespace MinerStatueMOD
             if (!s_initialized)
                 TryInitialize();
 
-            string value = default(string);
-            if (s_translations.TryGetValue(englishText, out value))
+            if (s_translations.TryGetValue(englishText, out string value))
             {
                 return value;
             }
@@ -88,8 +87,7 @@ namespace MinerStatueMOD
                 string modDir = s_modRootPath;
                 if (string.IsNullOrEmpty(modDir))
                 {
-                    Assembly asm = Assembly.GetExecutingAssembly();
-                    string location = asm.Location;
+                    string location = Assembly.GetExecutingAssembly().Location;
                     if (!string.IsNullOrEmpty(location))
                     {
                         modDir = Path.GetDirectoryName(location);
@@ -150,7 +148,7 @@ namespace MinerStatueMOD
         private static Dictionary<string, string> ParseJson(string json)
         {
             Dictionary<string, string> dict = new Dictionary<string, string>();
-            MatchCollection matches = System.Text.RegularExpressions.Regex.Matches(json, "\"((?:[^\"\\\\]|\\\\.)*)\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+            MatchCollection matches = Regex.Matches(json, "\"((?:[^\"\\\\]|\\\\.)*)\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
 
             foreach (Match match in matches)
             {

@@ -16,7 +16,7 @@ public sealed class MinerStatueMod : IMod, IDisposable {
 
   public MinerStatueMod(ModManifest manifest) {
     Manifest = manifest;
-    JsonConfig = new ModJsonConfig((IMod)this);
+    JsonConfig = new ModJsonConfig(this);
     ModTranslation.Initialize(Manifest.RootDirectoryPath);
   }
 
@@ -27,10 +27,10 @@ public sealed class MinerStatueMod : IMod, IDisposable {
 
   public void Initialize(DependencyResolver resolver, bool gameWasLoaded) {
     ModTranslation.Initialize(Manifest.RootDirectoryPath);
-    Option<MinerStatueManager> option = resolver.TryResolve<MinerStatueManager>();
-    if (option.HasValue) {
-      InspectorsManagerPatch.SetManager(option.Value);
-      AirplaneModelSwapPatch.SetManager(option.Value);
+    Option<MinerStatueManager> manager = resolver.TryResolve<MinerStatueManager>();
+    if (manager.HasValue) {
+      InspectorsManagerPatch.SetManager(manager.Value);
+      AirplaneModelSwapPatch.SetManager(manager.Value);
       Log.Info("[MinerStatueMOD] MinerStatueManager resolved and set to patches");
     }
 
