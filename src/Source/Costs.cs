@@ -13,11 +13,7 @@ internal static class Costs {
   public static class Buildings {
     public static EntityCostsTpl MinerStatue {
       get {
-        return EntityCostsBuilderExtensions.MaintenanceT1(
-          EntityCostsBuilderExtensions.Copper(
-            EntityCostsBuilderExtensions.Steel(
-              EntityCostsBuilderExtensions.Concrete(
-                EntityCostsBuilderExtensions.CP3(Build, 200), 400), 300), 1000), 10);
+        return Build.CP3(200).Concrete(400).Steel(300).Copper(1000).MaintenanceT1(10);
       }
     }
   }
