@@ -28,7 +28,7 @@ public class MinerStatueFlameMb : MonoBehaviour {
     m_statue = statue;
   }
 
-   private void Start() {
+  private void Start() {
     Transform flame = transform.Find("Miner_Statue/Miner.fbx/RootNode/Flame1/Flame1_Flame1_0");
     if (flame == null) {
       Log.Warning("[MinerStatueMOD] Flame transform not found in statue prefab");
